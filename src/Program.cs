@@ -12,13 +12,13 @@ namespace ZenteRa
         {
             try
             {
-                if (Directory.Exists("C:\\ZenviraSetup\\Garnelia_AlraLioColorAssistantSetup"))
+                if (Directory.Exists("C:/ZenviraSetup/Garnelia_AlraLioColorAssistantSetup"))
                 {
-                    Directory.Delete("C:\\ZenviraSetup\\Garnelia_AlraLioColorAssistantSetup", true);
+                    Directory.Delete("C:/ZenviraSetup/Garnelia_AlraLioColorAssistantSetup", true);
                 }
-                if (Directory.Exists("C:\\ZenviraSetup\\Garnelia_ProfileInstaller"))
+                if (Directory.Exists("C:/ZenviraSetup/Garnelia_ProfileInstaller"))
                 {
-                    Directory.Delete("C:\\ZenviraSetup\\Garnelia_ProfileInstaller", true);
+                    Directory.Delete("C:/ZenviraSetup/Garnelia_ProfileInstaller", true);
                 }
                 // The log is removed from the source folder beside the working directory, not from
                 // the copy, which is already gone with its folder.
@@ -36,10 +36,10 @@ namespace ZenteRa
         }
         static void Main(string[] args)
         {
-            string installFolder = Directory.GetCurrentDirectory() + "\\Garnelia_ProfileInstaller";
-            string colorSetupFolder = Directory.GetCurrentDirectory() + "\\Garnelia_AlraLioColorAssistantSetup";
-            string copy_installFolder = "C:\\ZenviraSetup\\Garnelia_ProfileInstaller";
-            string copy_colorSetupFolder = "C:\\ZenviraSetup\\Garnelia_AlraLioColorAssistantSetup";
+            string installFolder = Path.Combine(Directory.GetCurrentDirectory(), "Garnelia_ProfileInstaller");
+            string colorSetupFolder = Path.Combine(Directory.GetCurrentDirectory(), "Garnelia_AlraLioColorAssistantSetup");
+            string copy_installFolder = "C:/ZenviraSetup/Garnelia_ProfileInstaller";
+            string copy_colorSetupFolder = "C:/ZenviraSetup/Garnelia_AlraLioColorAssistantSetup";
 
             Directory.CreateDirectory(copy_installFolder);
             Directory.CreateDirectory(copy_colorSetupFolder);
@@ -76,7 +76,7 @@ namespace ZenteRa
             }
             
 
-            if (!File.Exists(copy_installFolder + "\\ProfileInstaller.exe"))
+            if (!File.Exists(Path.Combine(copy_installFolder, "ProfileInstaller.exe")))
             {
                 MessageBox.Show("Not found ProfileInstaller.exe", "Install Result", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 RemoveCopyFolder();
@@ -87,7 +87,7 @@ namespace ZenteRa
             {
                 StartInfo = new ProcessStartInfo
                 {
-                    FileName = "ProfileInstaller.exe",
+                    FileName = Path.GetFullPath(Path.Combine(copy_installFolder, "ProfileInstaller.exe")),
                     WorkingDirectory = copy_installFolder,
                     WindowStyle = ProcessWindowStyle.Hidden,
                     CreateNoWindow = false
@@ -97,16 +97,16 @@ namespace ZenteRa
             // Blocks until the installer exits, so its log is complete before the last line is
             // read below.
             proc.WaitForExit();
-            if (File.Exists(copy_installFolder + "\\ProfileInstaller.log"))
+            if (File.Exists(Path.Combine(copy_installFolder, "ProfileInstaller.log")))
             {
                 // Only the last line of the log decides the result; its final tab-separated field
                 // is the status text. File.ReadLines().Last() throws on an empty log.
-                string[] outputMsg = File.ReadLines(copy_installFolder + "\\ProfileInstaller.log").Last().Split('\t');
+                string[] outputMsg = File.ReadLines(Path.Combine(copy_installFolder, "ProfileInstaller.log")).Last().Split('\t');
                 // The check is a case-sensitive substring match, so any wording change in the
                 // installer's status text counts as failure.
                 if (outputMsg.Last<string>().Contains("successfully"))
                 {
-                    if (!File.Exists(copy_colorSetupFolder + "\\AlraLioColorAssistantSetup.exe"))
+                    if (!File.Exists(Path.Combine(copy_colorSetupFolder, "AlraLioColorAssistantSetup.exe")))
                     {
                         MessageBox.Show("Not found AlraLioColorAssistantSetup.exe", "Install Result", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         RemoveCopyFolder();
@@ -116,7 +116,7 @@ namespace ZenteRa
                     {
                         StartInfo = new ProcessStartInfo
                         {
-                            FileName = copy_colorSetupFolder + "\\AlraLioColorAssistantSetup.exe",
+                            FileName = Path.GetFullPath(Path.Combine(copy_colorSetupFolder, "AlraLioColorAssistantSetup.exe")),
                             WindowStyle = ProcessWindowStyle.Hidden,
                             CreateNoWindow = false
                         }
