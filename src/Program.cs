@@ -72,6 +72,9 @@ namespace ZenteRa
             }
             catch
             {
+                MessageBox.Show("Failed to copy setup files", "Install Result", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                RemoveCopyFolder();
+                return;
 
             }
             
